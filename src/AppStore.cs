@@ -1,0 +1,4 @@
+/// <summary>
+/// TARGET PLATFORM, WITH A SEPARATE VALUE FOR RUNNING IN THE EDITOR.
+/// </summary>
+public enum AppStore { ANDROID, IOS, EDITOR }

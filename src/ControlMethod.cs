@@ -1,0 +1,4 @@
+/// <summary>
+/// THE AVAILABLE INPUT STYLES FOR STEERING.
+/// </summary>
+public enum ControlMethod { TOUCH, FOLLOW, KEYS }
