@@ -41,7 +41,7 @@ public class AvatarCustomiser : MonoBehaviour
             Destroy(head.GetChild(0).gameObject);
         }
 
-        if (hat == Hat.None)
+        if (hat == Hat.NONE)
         {
             return;
         }
@@ -54,7 +54,7 @@ public class AvatarCustomiser : MonoBehaviour
     }
 
     /// <summary>
-    /// Example: Hat.None gives "Hats/hat_none". The prefab must be under Resources with that
+    /// Example: Hat.NONE gives "Hats/hat_none". The prefab must be under Resources with that
     /// lowercase name.
     /// </summary>
     public static string GetHatPrefabName(Hat hat)

@@ -303,7 +303,7 @@ public class Runner : MonoBehaviour
 			myRigidBody.MovePosition(transform.position + CurrentDirection * CurrentSpeed * Time.deltaTime);
 			transform.rotation = Quaternion.LookRotation(CurrentDirection);
 		}
-		else if (Controls == ControlMethod.SWIPE && Input.touchCount > 0)
+		else if (Controls == ControlMethod.TOUCH && Input.touchCount > 0)
 		{
 			// CONTROL SWIPE
 			Touch touch = Input.touches[0];

@@ -26,8 +26,8 @@ public class UnityAdManager : MonoBehaviour
             Destroy(this.gameObject);
         }
 
-        // Any store value other than GooglePlay uses the iOS game id.
-        gameId = (appStore == AppStore.GooglePlay) ? gameId_Android : gameId_IOS;
+        // Any store value other than ANDROID uses the iOS game id.
+        gameId = (appStore == AppStore.ANDROID) ? gameId_Android : gameId_IOS;
 
         DontDestroyOnLoad(this);
     }

@@ -24,7 +24,7 @@ public class UnityBannerAd : MonoBehaviour
             return;
         }
 
-        if (appStore == AppStore.GooglePlay)
+        if (appStore == AppStore.ANDROID)
         {
             gameId = gameId_Android;
         }
