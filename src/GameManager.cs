@@ -51,10 +51,8 @@ public class GameManager : MonoBehaviour
                 continue;
             } 
 
-            // Random.Range with ints leaves out the top value, so the last colour in the list is
-            // never chosen. Each colour goes to only one runner, so there must be more colours
-            // than runners.
-            Color use = colours[Random.Range(0, colours.Count - 1)];
+            // Each colour goes to only one runner, so there must be more colours than runners.
+            Color use = colours[Random.Range(0, colours.Count)];
             runner.GetComponent<Runner>().SetColour(use);
             colours.Remove(use);
         }
@@ -77,8 +75,8 @@ public class GameManager : MonoBehaviour
                 continue; //25% chance to add a hat
             }
 
-            // Gives a random hat from 1 to 13; 14 is left out and 0 is Hat.None.
-            Hat hatUse = (Hat)Random.Range(1,14);
+            // Gives a random hat from 1 to 14; 0 is Hat.NONE and LAST_HAT is left out.
+            Hat hatUse = (Hat)Random.Range(1, (int)Hat.LAST_HAT);
             runner.GetComponent<Runner>().SetHat(hatUse);
         }
     }
@@ -130,9 +128,7 @@ public class GameManager : MonoBehaviour
             // Adds at most ten followers per wave, taking each spawn point only once per wave.
             for (int i = 0; i < MaxFollowers - currentWalkers && i < 10; i++)
             {
-                // The last spawn point in the list is never chosen, so each wave needs at least
-                // two spawn points.
-                GameObject spawnPoint = spawnPoints[Random.Range(0, spawnPoints.Count - 1)];
+                GameObject spawnPoint = spawnPoints[Random.Range(0, spawnPoints.Count)];
                 Vector3 pos = spawnPoint.transform.position;
                 spawnPoints.Remove(spawnPoint);
                 spawnQueue.Enqueue(pos);

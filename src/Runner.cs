@@ -348,8 +348,7 @@ public class Runner : MonoBehaviour
 		// line become targets.
 		var hits = Physics.SphereCastAll(transform.position, aggroRadius, transform.right, 20);
 		List<RaycastHit> hitsList = new List<RaycastHit>(hits);
-		// Vector2 distance here uses x and y only, not the x-z ground plane.
-		hitsList = hitsList.OrderBy(x => Vector2.Distance(transform.position, x.transform.position)).ToList();
+		hitsList = hitsList.OrderBy(x => Vector3.Distance(transform.position, x.transform.position)).ToList();
 		foreach (var hit in hitsList)
 		{
 			if (hit.transform.gameObject.tag == "Walker" && HasLineOfSight(hit.transform))
