@@ -80,12 +80,14 @@ public class MainMenuManager : MonoBehaviour
 		// Returning to the main panel resets the hat preview before applying it.
 		unlockManager.ResetHat();
 		unlockManager.UpdateHat();
+		StartCoroutine(ActivateButton(firstButtonMain));
 	}
 
 	public void ShowPanelColours()
 	{
 		HideAllPanels();
 		panelColour.SetActive(true);
+		StartCoroutine(ActivateButton(firstButtonColour));
 	}
 
 	public void ShowPanelHat()
@@ -93,6 +95,7 @@ public class MainMenuManager : MonoBehaviour
 		HideAllPanels();
 		panelHat.SetActive(true);
 		unlockManager.UpdateHat();
+		StartCoroutine(ActivateButton(firstButtonHat));
 	}
 
 	public void ShowPanelOptions()
@@ -138,5 +141,6 @@ public class MainMenuManager : MonoBehaviour
 	
 	public void RestorePurchase()
 	{
+		GameObject.Find("Store Manager").GetComponent<UnityIAP>().RestorePurchases();
 	}
 }

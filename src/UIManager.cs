@@ -90,6 +90,7 @@ public class UIManager : MonoBehaviour {
 	public void ShowMenu() {
 		HideAllPanels();
 		panelMenu.SetActive(true);
+		StartCoroutine(ActivateButton(firstButtonMenu));
 	}	
 
 	public void ShowGameUI() {

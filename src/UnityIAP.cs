@@ -4,6 +4,7 @@ using UnityEngine.Purchasing;
 public class UnityIAP : MonoBehaviour, IStoreListener
 {
 	private IStoreController controller;
+	private IExtensionProvider extensions;
 
 	/// <summary>
 	/// Must match the product id in the default IAP catalog.
@@ -31,6 +32,7 @@ public class UnityIAP : MonoBehaviour, IStoreListener
 		Debug.Log("UnityIAP.OnInitialized(...)");
 
 		this.controller = controller;
+		this.extensions = extensions;
 	}
 
 	public void OnInitializeFailed(InitializationFailureReason error)
@@ -44,6 +46,13 @@ public class UnityIAP : MonoBehaviour, IStoreListener
 		// controller is set only after OnInitialized, so buying before initialization completes
 		// throws.
 		controller.InitiatePurchase(productId);
+	}
+
+	public void RestorePurchases()
+	{
+		Debug.Log("UnityIAP.RestorePurchases()");
+		// What the store gives back arrives through ProcessPurchase.
+		extensions.GetExtension<IAppleExtensions>().RestoreTransactions(result => Debug.Log("UnityIAP.RestoreTransactions(" + result + ")"));
 	}
 
 	public void OnPurchaseFailed(Product item, PurchaseFailureReason r)

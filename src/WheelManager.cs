@@ -57,6 +57,7 @@ public class WheelManager : MonoBehaviour {
 		panelWheel.SetActive(true);
 		buttonSpin.SetActive(true);
 		buttonPass.SetActive(true);		
+		StartCoroutine(ActivateButton(firstButtonWheel));
 	}
 
 	public void ShowPanelReward(Reward reward) {
@@ -68,6 +69,7 @@ public class WheelManager : MonoBehaviour {
 		imageReward.sprite = rewardSprite;
 
 		GetComponent<AudioSource>().PlayOneShot(audioPrize);
+		StartCoroutine(ActivateButton(firstButtonReward));
 	}
 
 	public void Spin() {
