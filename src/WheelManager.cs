@@ -73,11 +73,11 @@ public class WheelManager : MonoBehaviour {
 	}
 
 	public void Spin() {
-		wheel.Spin();		
-
 		// BOTH BUTTONS ARE HIDDEN SO THE PLAYER CANNOT PASS OR SPIN AGAIN WHILE THE WHEEL TURNS.
 		buttonSpin.SetActive(false);		
 		buttonPass.SetActive(false);
+
+		wheel.Spin();		
 	}	
 
 	public void ReSpin() {
