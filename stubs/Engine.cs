@@ -160,7 +160,7 @@ namespace UnityEngine
 			}
 			catch (TargetInvocationException e)
 			{
-				Console.WriteLine($"[error] {key.Item1.Name}.{name}: {e.InnerException}");
+				Console.WriteLine($"[error] {key.Item1.Name}.{name}: {e.InnerException.GetType().Name}: {e.InnerException.Message}");
 			}
 		}
 

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.Monetization;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -57,6 +59,12 @@ public abstract class GameTest : IDisposable
 	protected static GameObject Find(string name) => GameObject.Find(name);
 
 	protected static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
+
+	protected static bool Shown(string name) => GameObject.Find(name) != null;
+
+	protected static string Text(string label) => Find<TMP_Text>(label).text;
+
+	protected static string Selected => EventSystem.current.currentSelectedGameObject?.name;
 
 	public void Dispose() => Console.SetOut(console);
 }

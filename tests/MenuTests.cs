@@ -1,18 +1,10 @@
-using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
 public class MenuTests : GameTest
 {
-	static string Text(string label) => Find<TextMeshProUGUI>(label).text;
-
-	static bool Shown(string name) => Find(name) != null;
-
-	static string Selected => EventSystem.current.currentSelectedGameObject?.name;
-
 	[Fact]
 	public void SplashGoesOnAfterSixSecondsOrThroughItsButtons()
 	{

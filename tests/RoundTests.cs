@@ -3,17 +3,12 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.AI;
-using UnityEngine.EventSystems;
 using UnityEngine.Monetization;
 using UnityEngine.UI;
 using Xunit;
 
 public class RoundTests : GameTest
 {
-	static string Text(string label) => Find<TMP_Text>(label).text;
-
-	static bool Shown(string name) => Find(name) != null;
-
 	static Runner[] AiRunners => new[] { 1, 2, 3 }.Select(i => Find<Runner>("Runner " + i)).ToArray();
 
 	static string HatOn(string runner) => Find(runner).transform.GetChild(0).GetChild(1).GetChild(0).gameObject.name;
@@ -50,6 +45,7 @@ public class RoundTests : GameTest
 		Assert.True(Shown("Game Over"));
 		Assert.False(Shown("Game UI"));
 		Assert.All(AiRunners, r => Assert.True(r.GetComponent<NavMeshAgent>().isStopped));
+		Assert.All(Object.FindObjectsOfType<Animator>(), a => Assert.Equal(0, a.GetFloat("Speed")));
 		int place = Object.FindObjectOfType<GameManager>().CalculatePlace();
 		Assert.Equal("SCORE: " + player.score, Text("Label Score Total"));
 		Assert.Equal("BEST: " + player.score, Text("Label Score Best"));
@@ -151,7 +147,7 @@ public class RoundTests : GameTest
 		Run("key Escape", "wait 0.3");
 		Assert.True(Shown("Menu"));
 		Assert.False(Shown("Game UI"));
-		Assert.Equal("Resume", EventSystem.current.currentSelectedGameObject.name);
+		Assert.Equal("Resume", Selected);
 		var start = player.position;
 		Run("mouse 640 700", "wait 0.5");
 		Assert.True(start == player.position);

@@ -1,27 +1,19 @@
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
-using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
 public class WheelTests : GameTest
 {
-	static string SpinLabel => Find<TMP_Text>("Label Spin").text;
-
-	static bool Shown(string name) => Find(name) != null;
-
-	static string Selected => EventSystem.current.currentSelectedGameObject.name;
-
 	[Fact]
 	public void FreeSpinLandsOnASegmentReSpinsAfterAnAdAndClaimPaysOnce()
 	{
 		Load("Wheel", ("CanSpin", 1));
 		var wheel = Find<WheelOfFortune>("Wheel");
 		var segments = Enumerable.Range(0, 8).Select(i => Find<Image>("Reward " + i)).ToArray();
-		Assert.Equal("SPIN", SpinLabel);
+		Assert.Equal("SPIN", Text("Label Spin"));
 		Run("wait 0.2");
 		Assert.Equal("Spin", Selected);
 		var printed = Run("click Spin", "wait 15");
@@ -38,7 +30,7 @@ public class WheelTests : GameTest
 		Assert.Equal(Reward.NONE, wheel.WonReward);
 		Assert.True(Shown("Panel Wheel"));
 		Run("wait 5");
-		Assert.Equal("SPIN", SpinLabel);
+		Assert.Equal("SPIN", Text("Label Spin"));
 		Run("click Spin", "wait 15");
 		var reward = wheel.WonReward.ToString();
 
@@ -52,7 +44,7 @@ public class WheelTests : GameTest
 	public void WithoutAFreeSpinAnAdMakesItFreeAndPassLocksTheWheel()
 	{
 		Load("Wheel");
-		Assert.Equal("FREE SPIN", SpinLabel);
+		Assert.Equal("FREE SPIN", Text("Label Spin"));
 		var printed = Run("click Spin");
 		Assert.Contains("[ad] rewardedVideo", printed);
 		Assert.DoesNotContain("[sound] tick", printed);
@@ -61,7 +53,7 @@ public class WheelTests : GameTest
 		Assert.False(Shown("Spin"));
 
 		Run("wait 5");
-		Assert.Equal("SPIN", SpinLabel);
+		Assert.Equal("SPIN", Text("Label Spin"));
 		Assert.False(Shown("Label Wait"));
 		Assert.Equal(1, PlayerPrefs.GetInt("CanSpin"));
 
