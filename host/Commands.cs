@@ -14,7 +14,7 @@ using Object = UnityEngine.Object;
 /// </summary>
 public static class Commands
 {
-	const string Usage = "wait S | key NAME | click NAME | hover NAME | mouse X Y | mouse up | touch X Y | touch up | screen";
+	const string Usage = "wait S | key Escape/Q/F1/Space | click NAME | hover NAME | mouse X Y | mouse up | touch X Y | touch up | screen";
 
 	public static void Run(string line)
 	{
@@ -89,7 +89,7 @@ public static class Commands
 
 	/// <summary>
 	/// Each active label with text and each active image with a sprite, in scene order, then the
-	/// selected and highlighted buttons and what GUI drew in the last frame.
+	/// buttons, the selected and highlighted ones, and what GUI drew in the last frame.
 	/// </summary>
 	static void PrintScreen()
 	{
@@ -101,6 +101,7 @@ public static class Commands
 			else if (c is Image image && image.sprite != null)
 				Console.WriteLine($"{image.gameObject.name}: [{image.sprite.name}]" + (image.color == Color.white ? "" : " " + image.color));
 		}
+		Console.WriteLine("buttons: " + string.Join(", ", Object.FindObjectsOfType<Button>().Select(b => b.gameObject.name)));
 		var selected = EventSystem.current?.currentSelectedGameObject;
 		if (selected) Console.WriteLine("selected: " + selected.name);
 		var highlighted = Object.FindObjectsOfType<Selectable>().Where(s => s.isPointerInside).Select(s => s.gameObject.name).ToList();
