@@ -58,8 +58,6 @@ namespace UnityEngine
 			var copy = new GameObject(original.name) { tag = original.tag, layer = original.layer, active = original.active };
 			map[original.transform] = copy.transform;
 			copy.transform.parent = parent;
-			copy.transform.localPosition = original.transform.localPosition;
-			copy.transform.localRotation = original.transform.localRotation;
 			foreach (var c in original.components.Where(c => c is not Transform))
 				map[c] = copy.Attach((Component)Activator.CreateInstance(c.GetType()));
 			foreach (var child in original.transform.children)
