@@ -84,7 +84,7 @@ public class GameManager : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.Q))
+        if (Input.GetKeyDown(KeyCode.Q) && SecondsLeft > 0)
         {
             TimeUp();
         }
@@ -152,7 +152,10 @@ public class GameManager : MonoBehaviour
 
     public void TimeUp()
     {
-        // Pressing Q also ends the round early, and each call records another game.
+        // Pressing Q also ends the round early: the countdown stops there, so the game is recorded
+        // once.
+        CancelInvoke("Tick");
+        SecondsLeft = 0;
         Paused = true;
         float score = GameObject.Find("Player").GetComponent<Runner>().score;
         float bestScore = PlayerPrefs.GetFloat("BestScore");

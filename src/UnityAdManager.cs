@@ -16,12 +16,13 @@ public class UnityAdManager : MonoBehaviour
     [SerializeField] AppStore appStore;
 
     private string gameId;
+    private bool waitingForAd;
 
     void Awake()
     {
         // A second copy arriving with a newly loaded scene destroys itself, so only one manager
         // stays alive.
-        if (GameObject.Find("Unity Ad Manager") && GameObject.Find("Unity Ad Manager") != this.gameObject)
+        if (FindObjectsOfType<UnityAdManager>().Length > 1)
         {
             Destroy(this.gameObject);
         }
@@ -43,8 +44,8 @@ public class UnityAdManager : MonoBehaviour
 
 
         // Buying ad removal stores NoAds as 1, which only skips interstitials; rewarded ads still
-        // show.
-        if (PlayerPrefs.GetInt("NoAds") == 1)
+        // show. An interstitial already waiting for its placement is not asked for again.
+        if (PlayerPrefs.GetInt("NoAds") == 1 || waitingForAd)
         {
             return;
         }
@@ -56,10 +57,12 @@ public class UnityAdManager : MonoBehaviour
     {
         string placementId = "video";
         // Polls four times a second until the placement is ready, with no time limit.
+        waitingForAd = true;
         while (!Monetization.IsReady(placementId))
         {
             yield return new WaitForSeconds(0.25f);
         }
+        waitingForAd = false;
 
         ShowAdPlacementContent ad = null;
         ad = Monetization.GetPlacementContent(placementId) as ShowAdPlacementContent;

@@ -133,8 +133,7 @@ public class RoundTests : GameTest
 	[Fact]
 	public void InterstitialMayFollowFromTheThirdGameOneTimeInThree()
 	{
-		Load("Game Scene");
-		var ads = Enumerable.Range(0, 30).Select(_ => Run("key Q", "wait 0.2").Contains("[ad] video")).ToList();
+		var ads = Enumerable.Range(0, 30).Select(_ => Load("Game Scene") + Run("key Q", "wait 0.2")).Select(p => p.Contains("[ad] video")).ToList();
 		Assert.DoesNotContain(true, ads.Take(2));
 		Assert.InRange(ads.Count(a => a), 5, 15);
 	}
@@ -166,6 +165,7 @@ public class RoundTests : GameTest
 
 		Run("key Q");
 		Assert.True(Shown("Game Over"));
+		Run("key Q", "wait 60");
 		Assert.Equal(1, PlayerPrefs.GetInt("TotalGames"));
 	}
 
