@@ -13,7 +13,7 @@ public class AutoTransparent : MonoBehaviour
 	/// <summary>
 	/// Lowest alpha the object reaches while it is being looked through.
 	/// </summary>
-	const float m_TargetTransparancy = 0.85f;
+	const float m_TargetTransparency = 0.85f;
 	const float m_FallOff = 0.1f;
 	bool invisible = false;
 	DateTime lastInvisible = DateTime.Now;
@@ -51,7 +51,7 @@ public class AutoTransparent : MonoBehaviour
 		}
 
 		//Increment the transparency level by a set amount. 
-		m_Transparency += ((1.0f - m_TargetTransparancy) * Time.deltaTime) / m_FallOff;
+		m_Transparency += ((1.0f - m_TargetTransparency) * Time.deltaTime) / m_FallOff;
 
 		var diff = DateTime.Now - lastInvisible;
 		// One second after the last BeInvisible call the renderers are shown again.
@@ -64,7 +64,7 @@ public class AutoTransparent : MonoBehaviour
 	public void BeTransparent()
 	{
 		//Target transparency is the highest possible transparency we will make the object
-		m_Transparency = m_TargetTransparancy;
+		m_Transparency = m_TargetTransparency;
 
 		//If the original shader has not been stored yet, remember it
 		if (m_OldShader == null)

@@ -169,11 +169,11 @@ public class GameManager : MonoBehaviour
         totalGames++;
         PlayerPrefs.SetInt("TotalGames", totalGames);
 
-        float totaScore = PlayerPrefs.GetFloat("TotalScore");
-        totaScore += score;
-        PlayerPrefs.SetFloat("TotalScore", totaScore);
+        float totalScore = PlayerPrefs.GetFloat("TotalScore");
+        totalScore += score;
+        PlayerPrefs.SetFloat("TotalScore", totalScore);
         // Example: a total of 250 over 3 games gives an average of 83.
-        float averageScore = Mathf.Floor(totaScore / totalGames);
+        float averageScore = Mathf.Floor(totalScore / totalGames);
 
         int place = CalculatePlace();
         // Only first place earns a spin; any other place clears an unused one.

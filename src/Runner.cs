@@ -54,8 +54,8 @@ public class Runner : MonoBehaviour
 			float baseRadius = Controllable ? 1f : 1.25f;
 			float numberModifier = Controllable ? 1f : 2f;
 			// Worked example for AI: score 0 gives clamp(1, 2, 3) = 2, so the radius is 2.5.
-			float local_score = Mathf.Clamp(score + 1, numberModifier, 3);
-			return local_score * baseRadius;
+			float clampedScore = Mathf.Clamp(score + 1, numberModifier, 3);
+			return clampedScore * baseRadius;
 		}
 	}
 
