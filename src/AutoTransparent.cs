@@ -35,13 +35,11 @@ public class AutoTransparent : MonoBehaviour
 		{
 			// Below 1 the alpha shader is forced back on every frame; at 1 or above the saved
 			// shader is restored.
-			float usedTransparency = m_Transparency;
-
 			if (m_Transparency < 1.0f)
 			{
 				GetComponent<Renderer>().material.shader = Resources.Load("Shaders/Alpha-Diffuse") as Shader;
 				Color tempColor = GetComponent<Renderer>().material.color;
-				tempColor.a = usedTransparency;
+				tempColor.a = m_Transparency;
 				GetComponent<Renderer>().material.color = tempColor;
 			}
 			else

@@ -201,7 +201,7 @@ public class GameManager : MonoBehaviour
 
         for (int i = 0; i < runners.Count; i++)
         {
-            if (runners[i] == GameObject.Find("Player").gameObject)
+            if (runners[i] == GameObject.Find("Player"))
             {
                 place = i+1;
             }

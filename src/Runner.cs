@@ -183,7 +183,7 @@ public class Runner : MonoBehaviour
 			uiManager.UpdateScore(score);
 		}
 
-		uiManager.GetComponent<UIManager>().UpdatePlace();
+		uiManager.UpdatePlace();
 
 	}
 
@@ -220,11 +220,11 @@ public class Runner : MonoBehaviour
 						// never take from each other.
 						if (follower.Master.GetComponent<Runner>().score < score) // if the master has less score than me...
 						{
-							if (follower.Master.gameObject != gameObject)
+							if (follower.Master != gameObject)
 							{
 								// Only the player hears the loss sound; an AI losing a follower is
 								// silent.
-								if (follower.Master.gameObject.name == "Player") // who cares about AI score
+								if (follower.Master.name == "Player") // who cares about AI score
 								{
 									soundManager.PlayFollower(false);
 								}
@@ -280,7 +280,7 @@ public class Runner : MonoBehaviour
 			{
 				SpeedModifier = Mathf.Lerp(SpeedModifier, 1f, Time.deltaTime * animBlendSpeed);
 				CurrentSpeed = Speed * SpeedModifier;
-				var target = new Vector3(info.point.x, info.point.y, info.point.z);
+				var target = info.point;
 				CurrentDirection = (target - transform.position).normalized;
 				myRigidBody.MovePosition(transform.position + CurrentDirection * CurrentSpeed * Time.deltaTime);
 
@@ -363,7 +363,7 @@ public class Runner : MonoBehaviour
 		waypointList = waypointList.OrderBy(x => Vector3.Distance(transform.position, x.transform.position)).ToList();
 		// Picks the 3rd or 4th nearest waypoint (indices 2 or 3) so the AI wanders ahead instead
 		// of settling on the closest; needs at least four waypoints.
-		nextWaypoint = waypointList[UnityEngine.Random.Range(2, 4)].transform.position;
+		nextWaypoint = waypointList[Random.Range(2, 4)].transform.position;
 	}
 
 	public void OnDrawGizmos()

@@ -109,7 +109,7 @@ public class WheelOfFortune : MonoBehaviour {
 			wheelTransform.Rotate(0f, 0f, rotateAmount);
 			// EACH TICK MOVES THE DELAY A LITTLE TOWARD NOTCHDURATIONEND (0.1S TOWARD 0.4S), SO
 			// THE WHEEL SLOWS DOWN.
-			timeInterval = Mathf.SmoothStep(timeInterval, notchDurationEnd, (float)i / (float)randomValue / 4);
+			timeInterval = Mathf.SmoothStep(timeInterval, notchDurationEnd, (float)i / randomValue / 4);
 			audioSource.PlayOneShot(audioTick);
 			yield return new WaitForSeconds(timeInterval);
 		}
