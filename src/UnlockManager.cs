@@ -27,7 +27,7 @@ public class UnlockManager : MonoBehaviour {
 	/// <summary>
 	/// 14 IS CAP_BLUE, THE LAST REAL HAT. LAST_HAT (15) IS NEVER REACHED BY CYCLING.
 	/// </summary>
-	private int maxHatNumber = 14;
+	private int maxHatNumber = (int)Hat.CAP_BLUE;
 
 	void Start () {
 		mainMenuManager = GameObject.Find("Main Menu Manager").GetComponent<MainMenuManager>();
